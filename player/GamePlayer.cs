@@ -90,12 +90,12 @@ public class GamePlayer
 
     /// <summary>
     /// What a button, slider, toggle or dropdown does: calls that public method on a component of
-    /// the object, the argument converted to its parameter type.
+    /// the object (or on the object, as SetActive), the argument converted to its parameter type.
     /// </summary>
     static void Send(GameObject go, string[] call)
     {
         // Overloads taking a string come last, so "3" calls LoadLevel(int).
-        var methods = go.GetComponents<Component>().SelectMany(c => c.GetType().GetMethods().Select(m => (c, m)))
+        var methods = go.GetComponents<Component>().Append<object>(go).SelectMany(c => c.GetType().GetMethods().Select(m => (c, m)))
             .Where(x => x.m.Name == call[0] && x.m.GetParameters().Length == call.Length - 1)
             .OrderBy(x => call.Length > 1 && x.m.GetParameters()[0].ParameterType == typeof(string));
         foreach (var (c, m) in methods)

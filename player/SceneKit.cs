@@ -53,9 +53,7 @@ public static class SceneKit
     /// </summary>
     public static GameObject Panel(string name, Transform parent, bool active = true)
     {
-        GameObject go = Ui<Image>(name, parent, active).gameObject;
-        go.AddComponent<ActiveSwitch>();
-        return go;
+        return Ui<Image>(name, parent, active).gameObject;
     }
 
     /// <summary>
@@ -97,16 +95,5 @@ public static class SceneKit
         GridLayoutGroup line = Ui<GridLayoutGroup>(name + "Line", lines.transform);
         Ui<Image>(name + "Tile", line.transform).enabled = shown;
         return rt.gameObject;
-    }
-}
-
-/// <summary>
-/// Stands in for a button's call of GameObject.SetActive, which `send` cannot reach on a component.
-/// </summary>
-public class ActiveSwitch : MonoBehaviour
-{
-    public void SetActive(bool active)
-    {
-        gameObject.SetActive(active);
     }
 }

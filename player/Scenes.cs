@@ -125,7 +125,7 @@ public static class Scenes
         list.canvasCloseScreen = close;
         list.goldText = Text("goldText", list.transform);
         list.sappireText = Text("sappireText", list.transform);
-        list.pathImage = Ui<Image>("Path", list.transform).transform;
+        list.pathImage = Ui<Image>("pathImage", list.transform).transform;
         Ui<Image>("pathLine", list.pathImage);
         foreach (Level l in LevelData.Levels(null, null))
         {
@@ -184,7 +184,6 @@ public static class Scenes
         CanvasShopScript shop = Ui<CanvasShopScript>("CanvasShop", null, false);
         Transform t = shop.transform;
         FadeIn(shop.gameObject);
-        shop.gameObject.AddComponent<ActiveSwitch>();
         shop.tabs = new[] { Button("shopTabs0", t), Button("shopTabs1", t) };
         shop.selectedColor = new Color(1, 0.8f, 0.2f);
         shop.normalColor = Color.white;
@@ -233,7 +232,7 @@ public static class Scenes
         set.selectedColor = new Color(1, 0.8f, 0.2f);
         set.normalColor = Color.white;
         set.tabs = new[] { Button("settingsTabs0", t), Button("settingsTabs1", t) };
-        set.bodyTabs = new[] { Panel("settingsBody0", t), Panel("settingsBody1", t, false) };
+        set.bodyTabs = new[] { Panel("bodyTabs0", t), Panel("bodyTabs1", t, false) };
         foreach (GameObject body in set.bodyTabs)
         {
             FadeIn(body);

@@ -588,7 +588,7 @@ public class CubesManager : MonoBehaviour
 
                         if (c.transform.childCount > 0)
                         {
-                            if (c.transform.GetChild(0).CompareTag("Indestructible"))
+                            if (c.transform.GetChild(c.transform.childCount - 1).CompareTag("Indestructible"))
                             {
                                 // A cube with an Indestructible child is kept. It is moved onto
                                 // the result cube's spot instead of being collected.

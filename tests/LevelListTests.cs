@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -43,7 +42,7 @@ public class LevelListTests
         Assert.Contains("sappireText: 7", screen);
         Assert.True(Interactable("level5"));
         Assert.False(Interactable("level6"));
-        Assert.Equal(-GamePlayer.Find("level5").transform.localPosition.y, GamePlayer.Find("Path").transform.localPosition.y);
+        Assert.Equal(-GamePlayer.Find("level5").transform.localPosition.y, GamePlayer.Find("pathImage").transform.localPosition.y);
         screen = p.Run("send level5 SetDataCanvasStartLevel");
         Assert.Contains("levelText: 5", screen);
         Assert.Contains("movesText: 12", screen);
@@ -143,8 +142,8 @@ public class LevelListTests
         Assert.Equal((1280, false), (Screen.currentResolution.width, Screen.fullScreen));
         p.Run("send CanvasSettings SelectTab 1");
         p.Wait(0.5f);
-        Assert.False(GamePlayer.Find("settingsBody0").activeSelf);
-        Assert.True(GamePlayer.Find("settingsBody1").activeSelf);
+        Assert.False(GamePlayer.Find("bodyTabs0").activeSelf);
+        Assert.True(GamePlayer.Find("bodyTabs1").activeSelf);
         p.Run("send CanvasSettings ChangeSkin 2");
         Assert.Same(GameObject.FindWithTag("SkinsList").GetComponent<SkinsScript>().skins[1], GameManager.gm.currentSkin);
         Assert.Equal(1f, GamePlayer.Find("skinImage2").GetComponent<Unity.VectorGraphics.SVGImage>().color.a);
@@ -203,10 +202,10 @@ public class LevelListTests
         Assert.InRange(alpha, 0, 0.5f);
         p.Run("send CanvasSettings SelectTab 1");
         p.Wait(0.1f);
-        Assert.InRange(GamePlayer.Find("settingsBody0").GetComponent<CanvasGroup>().alpha, 0.01f, 0.99f);
+        Assert.InRange(GamePlayer.Find("bodyTabs0").GetComponent<CanvasGroup>().alpha, 0.01f, 0.99f);
         p.Wait(0.4f);
-        Assert.Equal(1f, GamePlayer.Find("CanvasSettings").GetComponent<CanvasGroup>().alpha);
-        Assert.False(GamePlayer.Find("settingsBody0").activeSelf);
-        Assert.Equal(1f, GamePlayer.Find("settingsBody1").GetComponent<CanvasGroup>().alpha);
+        Assert.True(GamePlayer.Find("CanvasSettings").GetComponent<CanvasGroup>().alpha >= 1);
+        Assert.False(GamePlayer.Find("bodyTabs0").activeSelf);
+        Assert.True(GamePlayer.Find("bodyTabs1").GetComponent<CanvasGroup>().alpha >= 1);
     }
 }

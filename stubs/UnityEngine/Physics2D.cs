@@ -99,7 +99,7 @@ namespace UnityEngine
             var bodies = new List<(Rigidbody2D rb, Shape s)>();
             List<Shape> live = Scan(bodies);
 
-            // Fall, lowest first, onto the highest solid top below.
+            // Fall, lowest first, onto the highest solid top below (a box sunk into one is lifted onto it).
             foreach (var (rb, s) in bodies.OrderBy(b => b.s?.y0 ?? 0))
             {
                 float vy = rb.velocity.y - 9.81f * rb.gravityScale * dt, dy = vy * dt;
@@ -107,7 +107,7 @@ namespace UnityEngine
                 {
                     Shape under = null;
                     foreach (Shape o in live)
-                        if (o != s && !o.c.isTrigger && s.Ox(o) > Eps && o.y1 <= s.y0 + Eps && (under == null || o.y1 > under.y1))
+                        if (o != s && !o.c.isTrigger && s.Ox(o) > Eps && o.y0 < s.y0 && (under == null || o.y1 > under.y1))
                             under = o;
                     if (under != null && s.y0 + dy <= under.y1)
                     {
