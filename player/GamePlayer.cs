@@ -32,11 +32,12 @@ public class GamePlayer
         switch (words[0])
         {
             case "type":
-                Find(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : "";
+                InputField field = Find(words[1]).GetComponent<InputField>();
+                Engine.Frame(() => field.text = words.Length > 2 ? words[2] : "");
                 Engine.Frame();
                 break;
             case "send":
-                Send(Find(words[1]), words[2].Split(' ', 2));
+                Engine.Frame(Send(Find(words[1]), words[2].Split(' ', 2)));
                 Engine.Frame();
                 break;
             case "drag":
@@ -92,7 +93,7 @@ public class GamePlayer
     /// What a button, slider, toggle or dropdown does: calls that public method on a component of
     /// the object (or on the object, as SetActive), the argument converted to its parameter type.
     /// </summary>
-    static void Send(GameObject go, string[] call)
+    static Action Send(GameObject go, string[] call)
     {
         // Overloads taking a string come last, so "3" calls LoadLevel(int).
         var methods = go.GetComponents<Component>().Append<object>(go).SelectMany(c => c.GetType().GetMethods().Select(m => (c, m)))
@@ -110,8 +111,7 @@ public class GamePlayer
             {
                 continue;
             }
-            m.Invoke(c, args);
-            return;
+            return () => m.Invoke(c, args);
         }
         throw new ArgumentException("no method " + call[0] + " on " + go.name);
     }
@@ -139,7 +139,8 @@ public class GamePlayer
                 sb.Append("music: ").Append(music.name).Append(" volume ").Append(music.volume.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
         }
         var board = new[] { "Cube", "Block", "Drop" }.SelectMany(GameObject.FindGameObjectsWithTag)
-            .GroupBy(o => (float)Math.Round(o.transform.position.y, 1)).OrderByDescending(g => g.Key);
+            .Concat(Engine.SceneObjects.Where(o => o.GetComponent<CubeEmptyScript>() != null))
+            .GroupBy(o => (float)Math.Round(o.transform.position.y, 2)).OrderByDescending(g => g.Key);
         foreach (var row in board)
         {
             sb.Append("board");

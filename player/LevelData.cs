@@ -5,7 +5,8 @@ using UnityEngine;
 /// The level data that the engine's scene files would hold: 80 levels made by one plain rule.
 /// Levels 1-20 teach +, 21-40 -, 41-60 x and 61-80 ÷; every fourth level runs on time; levels
 /// ending in 7 ask for drops, levels 51 on ending in 1 or 5 for blocks, and some levels hold
-/// special cells (2 empty cube, 3 and 4 direction cubes, 9 indestructible cube).
+/// special cells (2 empty cube, 3 and 4 direction cubes, 9 indestructible cube). Boards are 5 x 5 up
+/// to level 40, then 7 x 7: only odd sides put the top row under CubesManager's top sensors.
 /// </summary>
 public static class LevelData
 {
@@ -19,7 +20,7 @@ public static class LevelData
         {
             int op = (n - 1) / 20;
             int a = 2 + (n - 1) % 20 * 8 / 19;
-            int dimension = n <= 30 ? 5 : n <= 60 ? 6 : 7;
+            int dimension = n <= 40 ? 5 : 7;
             Level l = new Level();
             l.level = n;
             l.time = n % 4 == 0 ? 60 : 0;

@@ -53,7 +53,7 @@ public static class Scenes
         return Enum.GetNames<E>().Select(n => Obj(n, parent).AddComponent<AudioSource>()).ToArray();
     }
 
-    static GameObject SkinsList()
+    internal static GameObject SkinsList()
     {
         GameObject go = Obj("SkinsList");
         go.tag = "SkinsList";
@@ -61,17 +61,11 @@ public static class Scenes
         {
             Skin s = go.AddComponent<Skin>();
             s.background = new Sprite();
-            s.cubes = Cubes(i);
+            s.cubes = GameScenes.SkinCubes(i);
             s.cubeTransferColor = new Material();
             return s;
         }).ToArray();
         return go;
-    }
-
-    // Placeholder number, + and - cube prefabs until the Game scene's own are there.
-    static GameObject[] Cubes(int skin)
-    {
-        return new[] { "numberCube", "plusCube", "minusCube" }.Select(n => Engine.MakePrefab(new GameObject(n + skin))).ToArray();
     }
 
     static void Menu()
@@ -222,7 +216,7 @@ public static class Scenes
         return p.transform;
     }
 
-    static void Settings(GameObject close, GameObject skins)
+    internal static void Settings(GameObject close, GameObject skins)
     {
         CanvasSettingsScript set = Ui<CanvasSettingsScript>("CanvasSettings", null, false);
         Transform t = set.transform;

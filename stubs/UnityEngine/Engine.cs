@@ -66,7 +66,10 @@ namespace UnityEngine
             return list;
         }
 
-        public static void Frame()
+        /// <summary>
+        /// One frame; update, if given, runs in the Update phase, as a button's call does.
+        /// </summary>
+        public static void Frame(Action update = null)
         {
             Time.Advance();
             Input.Advance();
@@ -86,6 +89,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Behaviours())
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled)
                     Send(mb, "Update", null);
+            update?.Invoke();
             foreach (Coroutine c in coroutines.ToArray())
                 if (!c.done && c.frame < Time.frames && Due(c))
                     Resume(c);
