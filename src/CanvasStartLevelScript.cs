@@ -150,7 +150,7 @@ public class CanvasStartLevelScript : MonoBehaviour {
     void ShowCanvasStartNextLevel()
     {
         blocksClickPanel.SetActive(false);
-        levelButtonImage.GetChild(GameManager.gm.level-1).GetComponent<LevelButtonScript>().SetDataCanvasStartLevel();
+        levelButtonImage.GetChild(GameManager.gm.level).GetComponent<LevelButtonScript>().SetDataCanvasStartLevel();
     }
 
     public void LoadMainMenu()

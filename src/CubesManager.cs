@@ -279,18 +279,18 @@ public class CubesManager : MonoBehaviour
     /// <summary>
     /// Picks an index into listNumber by comparing one random draw with the running totals from
     /// Start. The default limit of 100 assumes the weights add up to 100. With totals 50, 80, 100,
-    /// a draw of 0..50 gives 0, 51..80 gives 1, and 81..99 gives 2.
+    /// a draw of 0..49 gives 0, 50..79 gives 1, and 80..99 gives 2.
     /// </summary>
     public int GetIndiceOfListNumber(int limit = 100)
     {
         int random = UnityEngine.Random.Range(0, limit);
 
-        // Walks from the second-to-last total down, so the first total the draw exceeds picks the
+        // Walks from the second-to-last total down, so the first total the draw reaches picks the
         // entry after it. The last total is never compared. An empty or single-entry list always
         // returns 0.
         for (int i = this.listProbabilities.Count - 2; i >= 0; i--)
         {
-            if (random > this.listProbabilities[i])
+            if (random >= this.listProbabilities[i])
             {
                 return i+1;
             }
@@ -703,14 +703,14 @@ public class CubesManager : MonoBehaviour
                 {
                     for (int j = 0; j < v.Count; j++)
                     {
-                        // z starts at j, so each unordered pair is tried once. For - and ÷, j must
-                        // hold the larger value, because a pair where v[j] is not greater than
-                        // v[z] is skipped. The + and × branch also accepts j == z.
-                        for (int z = j; z < v.Count; z++)
+                        // Each pair is tried in both orders, so for - and ÷ the larger value may
+                        // come first or second; a pair where v[j] is not greater than v[z] is
+                        // skipped. The + and × branch also accepts j == z.
+                        for (int z = 0; z < v.Count; z++)
                         {
                             if (signal.Equals("-"))
                             {
-                                if (v.ElementAt(j) <= v.ElementAt(z) || (v.ElementAt(j) - v.ElementAt(z) > 10) || v.ElementAt(z) > 10 || (v.ElementAt(z) > table && v.ElementAt(j) > higherNumber))
+                                if (v.ElementAt(j) <= v.ElementAt(z) || (v.ElementAt(j) - v.ElementAt(z) > 10) || v.ElementAt(z) > 10 || (v.ElementAt(z) > table || v.ElementAt(j) > higherNumber))
                                 {
                                     continue;
                                 }
@@ -720,7 +720,7 @@ public class CubesManager : MonoBehaviour
                             }
                             else if (signal.Equals("÷"))
                             {
-                                if (v.ElementAt(j) <= v.ElementAt(z) || (v.ElementAt(j) / v.ElementAt(z) > 10) || v.ElementAt(j) % v.ElementAt(z) != 0 || v.ElementAt(z) > 10 || (v.ElementAt(z) > table && v.ElementAt(j) > higherNumber))
+                                if (v.ElementAt(j) <= v.ElementAt(z) || (v.ElementAt(j) / v.ElementAt(z) > 10) || v.ElementAt(j) % v.ElementAt(z) != 0 || v.ElementAt(z) > 10 || (v.ElementAt(z) > table || v.ElementAt(j) > higherNumber))
                                 {
                                     continue;
                                 }

@@ -62,6 +62,18 @@ public class LevelListTests
     }
 
     [Fact]
+    public void BackFromALevelTheStartPanelShowsTheNextLevel()
+    {
+        GamePlayer p = TestKit.LoggedIn();
+        AccountTests.Patch(p, "{\"level\":5}");
+        p = TestKit.Start(keepSave: true);
+        // As the end canvas's buttons leave it after a win.
+        GameManager.gm.firstTime = false;
+        ToLevelList(p);
+        Assert.Contains("levelText: 5", p.Run("wait 2"));
+    }
+
+    [Fact]
     public void ShopSellsSkinsAndHelpItemsAndSavesThem()
     {
         GamePlayer p = TestKit.LoggedIn();

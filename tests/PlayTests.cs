@@ -206,6 +206,42 @@ public class PlayTests
     }
 
     [Fact]
+    public void ReshuffleTriesBothOrdersAndRefusesWhatUpdateRefuses()
+    {
+        // Level 26 has learned up to "9 - 4": 7 - 3 is played, 8 - 6 is refused (6 is past 4).
+        foreach (var (first, second, reshuffle) in new[] { (3, 7, false), (8, 6, true) })
+        {
+            GamePlayer p = Level(26);
+            p.Run(Row("5 - 2"));
+            p.Wait(1.5f);
+            CubeScript[] cubes = Cubes();
+            foreach (CubeScript c in cubes)
+                (c.value, c.typeMenu, c.signal) = (0, 1, "-");
+            // Two neighbours on a row, found in this order.
+            var (a, b) = cubes.SelectMany((a, i) => cubes.Skip(i + 1).Select(b => (a, b))).First(x =>
+                Math.Abs(Math.Abs(x.a.transform.position.x - x.b.transform.position.x) - 1) < 0.01f
+                && Math.Abs(x.a.transform.position.y - x.b.transform.position.y) < 0.01f);
+            (a.value, a.typeMenu, b.value, b.typeMenu) = (first, 4, second, 4);
+            Assert.Equal(reshuffle, p.Run("wait 0.6").Contains("shuffleText"));
+        }
+    }
+
+    [Fact]
+    public void NumberDrawEqualToARunningTotalPicksTheNextNumber()
+    {
+        Engine.Reset();
+        CubesManager cm = new GameObject("CubesManager").AddComponent<CubesManager>();
+        // Running totals of the weights 50, 30, 20, as Start makes them.
+        cm.listProbabilities = new System.Collections.Generic.List<int> { 50, 80, 100 };
+        UnityEngine.Random.InitState(5);
+        int[] draws = Enumerable.Range(0, 1000).Select(_ => UnityEngine.Random.Range(0, 100)).ToArray();
+        UnityEngine.Random.InitState(5);
+        Assert.All(draws, d => Assert.Equal(d < 50 ? 0 : d < 80 ? 1 : 2, cm.GetIndiceOfListNumber()));
+        cm.listProbabilities = new System.Collections.Generic.List<int> { 0, 100 };
+        Assert.All(draws, d => Assert.Equal(1, cm.GetIndiceOfListNumber()));
+    }
+
+    [Fact]
     public void DropsAndBlocksCountDownToTheLevelsEnd()
     {
         GamePlayer p = TestKit.LoggedIn();
