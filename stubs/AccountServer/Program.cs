@@ -85,11 +85,6 @@ public class AccountServer
         new Thread(Serve) { IsBackground = true }.Start();
     }
 
-    public void Stop()
-    {
-        listener.Close();
-    }
-
     void Serve()
     {
         while (true)
@@ -101,7 +96,7 @@ public class AccountServer
             }
             catch (Exception)
             {
-                return;  // stopped
+                return;  // closed
             }
             try
             {

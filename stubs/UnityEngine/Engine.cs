@@ -297,9 +297,9 @@ namespace UnityEngine
 
         // Instantiate: copies the hierarchy of original (its objects and components, field by field),
         // points references into the copied hierarchy at the copies, and wakes the copies.
-        internal static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            var source = (GameObject)original;
             var list = new List<GameObject>();
             Subtree(source, list, false);
             var map = new Dictionary<Object, Object>();
@@ -315,12 +315,8 @@ namespace UnityEngine
             var root = (GameObject)map[source];
             root.name = source.name + "(Clone)";
             root.transform.parent = null;
-            root.transform.SetParent(parent, false);
-            if (placed)
-            {
-                root.transform.position = position;
-                root.transform.localRotation = rotation;
-            }
+            root.transform.position = position;
+            root.transform.localRotation = rotation;
             var copies = list.ConvertAll(go => (GameObject)map[go]);
             foreach (GameObject go in copies)
             {
@@ -334,7 +330,7 @@ namespace UnityEngine
                 foreach (GameObject go in copies)
                     if (!go.destroyed && go.activeInHierarchy)
                         Activate(go, true);
-            return map[original];
+            return root;
         }
 
         static FieldInfo[] Fields(Type type)

@@ -20,14 +20,13 @@ namespace UnityEngine
 
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
     {
         public float x, y, z;
 
-        public Vector3(float x, float y, float z = 0)
+        public Vector3(float x, float y, float z)
         {
             this.x = x;
             this.y = y;
@@ -41,7 +40,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
@@ -96,15 +94,7 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
+        public float width, height;
     }
 
     public static class Mathf
@@ -132,7 +122,5 @@ namespace UnityEngine
         }
 
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
-
-        public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
     }
 }

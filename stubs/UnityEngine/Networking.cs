@@ -8,14 +8,9 @@ namespace UnityEngine.Networking
 {
     public class CertificateHandler
     {
-        protected virtual bool ValidateCertificate(byte[] certificateData)
+        protected internal virtual bool ValidateCertificate(byte[] certificateData)
         {
             return false;
-        }
-
-        internal bool Validate(byte[] certificateData)
-        {
-            return ValidateCertificate(certificateData);
         }
     }
 
@@ -50,7 +45,6 @@ namespace UnityEngine.Networking
         public DownloadHandlerBuffer downloadHandler;
         public CertificateHandler certificateHandler;
         public Result result { get; private set; }
-        public long responseCode { get; private set; }
         public string error { get; private set; }
         readonly HttpRequestMessage message;
 
@@ -74,7 +68,7 @@ namespace UnityEngine.Networking
         {
             var handler = new HttpClientHandler();
             handler.ServerCertificateCustomValidationCallback = (m, certificate, chain, errors) =>
-                certificateHandler != null ? certificateHandler.Validate(certificate.RawData) : errors == SslPolicyErrors.None;
+                certificateHandler != null ? certificateHandler.ValidateCertificate(certificate.RawData) : errors == SslPolicyErrors.None;
             using var client = new HttpClient(handler);
             if (uploadHandler != null)
             {
@@ -84,12 +78,11 @@ namespace UnityEngine.Networking
             try
             {
                 using HttpResponseMessage response = client.Send(message);
-                responseCode = (long)response.StatusCode;
                 if (downloadHandler != null)
                     downloadHandler.text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                 result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
                 if (result != Result.Success)
-                    error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                    error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
             }
             catch (HttpRequestException e)
             {

@@ -60,30 +60,15 @@ namespace UnityEngine
             Engine.Destroy(o, t);
         }
 
+        // Callers pass game objects.
         public static void DontDestroyOnLoad(Object o)
         {
-            GameObject go = o as GameObject ?? ((Component)o).gameObject;
-            go.transform.root.gameObject.kept = true;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
+            ((GameObject)o).transform.root.gameObject.kept = true;
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Engine.Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, true, position, rotation);
+            return (T)Engine.Clone(original, position, rotation);
         }
     }
 
@@ -94,10 +79,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
         public bool activeSelf { get; private set; } = true;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] types)
         {
@@ -235,7 +216,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+        public override string name => gameObject.name;
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public bool CompareTag(string t)

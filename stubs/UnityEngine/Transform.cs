@@ -35,7 +35,6 @@ namespace UnityEngine
 
         public Quaternion rotation => localRotation;
 
-
         public Transform root => parent == null ? this : parent.root;
 
         public int childCount => children.Count;
@@ -74,6 +73,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta;
-        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect { width = sizeDelta.x, height = sizeDelta.y };
     }
 }

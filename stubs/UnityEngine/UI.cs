@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { BoldAndItalic = 3 }
 
     public class Canvas : Behaviour
     {
