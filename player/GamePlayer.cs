@@ -37,7 +37,12 @@ public class GamePlayer
                 Engine.Frame();
                 break;
             case "send":
-                Engine.Frame(Send(Find(words[1]), words[2].Split(' ', 2)));
+                GameObject target = Find(words[1]);
+                // As the engine, a button that is not interactable or not shown takes no click.
+                Button button = target.GetComponent<Button>();
+                if (button != null && (!button.interactable || !target.activeInHierarchy))
+                    return words[1] + (target.activeInHierarchy ? " is disabled\n" : " is hidden\n") + Screen();
+                Engine.Frame(Send(target, words[2].Split(' ', 2)));
                 Engine.Frame();
                 break;
             case "drag":
@@ -91,7 +96,8 @@ public class GamePlayer
 
     /// <summary>
     /// What a button, slider, toggle or dropdown does: calls that public method on a component of
-    /// the object (or on the object, as SetActive), the argument converted to its parameter type.
+    /// the object (or on the object, as SetActive), else of its nearest parent that has it, the
+    /// argument converted to its parameter type.
     /// </summary>
     static Action Send(GameObject go, string[] call)
     {
@@ -113,11 +119,15 @@ public class GamePlayer
             }
             return () => m.Invoke(c, args);
         }
+        // A button's click calls a method of its canvas: the parents are looked up next.
+        if (go.transform.parent != null)
+            return Send(go.transform.parent.gameObject, call);
         throw new ArgumentException("no method " + call[0] + " on " + go.name);
     }
 
     /// <summary>
-    /// The scene name, each active text and input field, the playing music and the board.
+    /// The scene name, each active text and input field, the playing music, the effects heard,
+    /// the shown editor cells and the board.
     /// </summary>
     public string Screen()
     {
@@ -137,6 +147,22 @@ public class GamePlayer
         {
             foreach (AudioSource music in AudioManager.am.musics.Where(m => m.isPlaying))
                 sb.Append("music: ").Append(music.name).Append(" volume ").Append(music.volume.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
+            // An effect's blank clip ends once it has been heard.
+            foreach (AudioSource effect in AudioManager.am.effects.Where(e => e.isPlaying))
+            {
+                sb.Append("effect: ").Append(effect.name).Append(" volume ").Append(effect.volume.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
+                effect.Stop();
+            }
+        }
+        // The level editor's panel, while shown: its shown cells by grid row, each its sprite's name.
+        GameObject editor = Engine.SceneObjects.FirstOrDefault(o => o.name == "cubesEditorPanel" && o.activeInHierarchy);
+        if (editor != null)
+        {
+            Transform t = editor.transform;
+            var cells = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.gameObject.activeSelf)
+                .Select(c => c.GetComponent<Image>().sprite?.name ?? "none");
+            foreach (string[] row in cells.Chunk(editor.GetComponent<GridLayoutGroup>().constraintCount))
+                sb.Append("editor  ").Append(string.Join("  ", row)).Append('\n');
         }
         var board = new[] { "Cube", "Block", "Drop" }.SelectMany(GameObject.FindGameObjectsWithTag)
             .Concat(Engine.SceneObjects.Where(o => o.GetComponent<CubeEmptyScript>() != null))

@@ -149,8 +149,8 @@ public static class GameScenes
     }
 
     /// <summary>
-    /// Everything of the Game scene but the level data; a tutorial (data null) ends on a plain
-    /// CanvasEndLevel panel that its tutorial canvas watches.
+    /// Everything of the Game scene but the level data; a tutorial (data null) has no begin
+    /// overlay and ends on a plain CanvasEndLevel panel that its tutorial canvas watches.
     /// </summary>
     static (LevelManager, CubesManager) Board(LevelsDataScript data, bool gauge)
     {
@@ -166,6 +166,7 @@ public static class GameScenes
 
         LevelEditorScript les = cm.les = Obj("LevelEditor").AddComponent<LevelEditorScript>();
         les.grid = Ui<GridLayoutGroup>("cubesEditorPanel", Ui<Canvas>("CanvasEditor").transform);
+        les.grid.constraintCount = 9;
         lm.cubesEditorPanel = cm.cubesEditorPanel = les.panelBlocks = les.grid.transform;
         Sprite[] types = Enumerable.Range(0, 10).Select(i => new Sprite { name = "type" + i }).ToArray();
         for (int i = 0; i < 81; i++)
@@ -285,24 +286,9 @@ public static class GameScenes
         game.changeCubePositionQuantText = Text("changeCubePositionQuantText", Ui<Image>("changeCubePosition", c).transform);
         game.destroyCubeQuantText = Text("destroyCubeQuantText", Ui<Image>("destroyCube", c).transform);
 
-        CanvasBeginLevelScript begin = Ui<CanvasBeginLevelScript>("CanvasBeginLevel");
-        begin.gameObject.AddComponent<FadeOutScript>().time = 0.3f;
-        Transform b = begin.transform;
-        begin.levelText = Text("beginLevelText", b);
-        begin.movesText = PanelText("beginMovesPanel", "beginMovesText", b, out begin.movesPanel);
-        begin.timeText = PanelText("beginTimePanel", "beginTimeText", b, out begin.timePanel);
-        begin.resultTargetText = PanelText("beginResultPanel", "beginResultTargetText", b, out begin.resultPanel);
-        begin.numberObjectivesText = Text("beginNumberObjectivesText", begin.resultPanel.transform);
-        begin.numberObjectivesText.gameObject.SetActive(false);
-        begin.dropText = PanelText("beginDropPanel", "beginDropText", b, out begin.dropPanel);
-        begin.destroyText = PanelText("beginDestroyPanel", "beginDestroyText", b, out begin.destroyPanel);
-        begin.helpersPanels = new GameObject[3];
-        begin.helpersTexts = new Text[3];
-        for (int i = 0; i < 3; i++)
-            begin.helpersTexts[i] = PanelText("beginHelpersPanels" + i, "beginHelpersTexts" + i, b, out begin.helpersPanels[i]);
-
         if (data != null)
         {
+            BeginOverlay();
             CanvasEndLevelScript end = Ui<CanvasEndLevelScript>("CanvasEndLevel", null, false);
             end.textLevel = Text("endLevelText", end.transform);
             end.starsImage = Enumerable.Range(0, 3).Select(i => Text("starsImage" + i, end.transform, "*").gameObject).ToArray();
@@ -326,6 +312,26 @@ public static class GameScenes
         lm.newAccountText.gameObject.AddComponent<AccountAnimation>().startButton = Button("startButton", account.transform, false);
         Scenes.Settings(close, Scenes.SkinsList());
         return (lm, cm);
+    }
+
+    // The level's begin overlay, which plays the next theme; the tutorials hold none.
+    static void BeginOverlay()
+    {
+        CanvasBeginLevelScript begin = Ui<CanvasBeginLevelScript>("CanvasBeginLevel");
+        begin.gameObject.AddComponent<FadeOutScript>().time = 0.3f;
+        Transform b = begin.transform;
+        begin.levelText = Text("beginLevelText", b);
+        begin.movesText = PanelText("beginMovesPanel", "beginMovesText", b, out begin.movesPanel);
+        begin.timeText = PanelText("beginTimePanel", "beginTimeText", b, out begin.timePanel);
+        begin.resultTargetText = PanelText("beginResultPanel", "beginResultTargetText", b, out begin.resultPanel);
+        begin.numberObjectivesText = Text("beginNumberObjectivesText", begin.resultPanel.transform);
+        begin.numberObjectivesText.gameObject.SetActive(false);
+        begin.dropText = PanelText("beginDropPanel", "beginDropText", b, out begin.dropPanel);
+        begin.destroyText = PanelText("beginDestroyPanel", "beginDestroyText", b, out begin.destroyPanel);
+        begin.helpersPanels = new GameObject[3];
+        begin.helpersTexts = new Text[3];
+        for (int i = 0; i < 3; i++)
+            begin.helpersTexts[i] = PanelText("beginHelpersPanels" + i, "beginHelpersTexts" + i, b, out begin.helpersPanels[i]);
     }
 
     /// <summary>

@@ -128,7 +128,8 @@ public static class Scenes
             b.level = l.level;
             b.moves = l.moves;
             b.time = (int)l.time;
-            b.resultTarget = l.resultTarget.Length > 0 ? l.resultTarget[0] : 0;
+            // The game plays the targets from the last one.
+            b.resultTarget = l.resultTarget.Length > 0 ? l.resultTarget[l.numberObjectives - 1] : 0;
             b.numberObjectives = l.numberObjectives;
             b.objectsToDrop = l.objectsToDrop;
             b.ObjectsToDestroy = l.objectsToDestroy;

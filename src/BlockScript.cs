@@ -41,8 +41,8 @@ public class BlockScript : MonoBehaviour
 
     public void SetLayers()
     {
-        // Decrements before the check; reaching 0 tells LevelManager and removes the block.
-        if(--layers <= 0)
+        // Decrements before the check; reaching 0 tells LevelManager, once, and removes the block.
+        if(--layers == 0)
         {
             LevelManager.lm.UpdateObjectsToDestroy();
             Destroy(gameObject);

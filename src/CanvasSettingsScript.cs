@@ -149,6 +149,7 @@ public class CanvasSettingsScript : MonoBehaviour
         skinsImageTransform.GetChild(i - 1).GetChild(0).GetComponent<Unity.VectorGraphics.SVGImage>().color = new Color(1f, 1f, 1f, 1f);
         GameManager.gm.currentSkin = skinsList.GetComponent<SkinsScript>().skins[i - 1];
         GameManager.gm.indiceSkin = i - 1;
+        PlayerAccount.pa.pd.currentSkin = i - 1;
         if (SceneManager.GetActiveScene().buildIndex > 2) {
             CubesManager.cm.ChangeSkin();
         }

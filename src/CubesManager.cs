@@ -588,10 +588,11 @@ public class CubesManager : MonoBehaviour
 
                         if (c.transform.childCount > 0)
                         {
-                            if (c.transform.GetChild(c.transform.childCount - 1).CompareTag("Indestructible"))
+                            if (c != lastCube && c.transform.GetChild(c.transform.childCount - 1).CompareTag("Indestructible"))
                             {
-                                // A cube with an Indestructible child is kept. It is moved onto
-                                // the result cube's spot instead of being collected.
+                                // A cube with an Indestructible child is kept, unless it is the
+                                // result cube that carries the result. It is moved onto the result
+                                // cube's spot instead of being collected.
                                 c.transform.position = lastCube.transform.position;
                                 c.GetComponent<CubeScript>().SetSelected(false);
                             }

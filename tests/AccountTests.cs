@@ -17,7 +17,7 @@ using Xunit;
 public class AccountTests
 {
     // A player on a new save folder, still on the Splash screen.
-    static GamePlayer Fresh(string url)
+    internal static GamePlayer Fresh(string url)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
         return new GamePlayer(url);

@@ -34,26 +34,26 @@ public class LevelListTests
     public void LevelListShowsProgressAndOpensLevels()
     {
         GamePlayer p = TestKit.LoggedIn();
-        AccountTests.Patch(p, "{\"level\":5,\"gold\":30,\"sappire\":7}");
+        AccountTests.Patch(p, "{\"level\":6,\"gold\":30,\"sappire\":7}");
         p = TestKit.Start(keepSave: true);
         string screen = ToLevelList(p);
         Assert.StartsWith("scene: LevelList", screen);
         Assert.Contains("goldText: 30", screen);
         Assert.Contains("sappireText: 7", screen);
-        Assert.True(Interactable("level5"));
-        Assert.False(Interactable("level6"));
-        Assert.Equal(-GamePlayer.Find("level5").transform.localPosition.y, GamePlayer.Find("pathImage").transform.localPosition.y);
-        screen = p.Run("send level5 SetDataCanvasStartLevel");
-        Assert.Contains("levelText: 5", screen);
+        Assert.StartsWith("level7 is disabled", p.Run("send level7 SetDataCanvasStartLevel"));
+        Assert.Equal(-GamePlayer.Find("level6").transform.localPosition.y, GamePlayer.Find("pathImage").transform.localPosition.y);
+        // Level 6 has two targets; the game plays the last one first.
+        screen = p.Run("send level6 SetDataCanvasStartLevel");
+        Assert.Contains("levelText: 6", screen);
         Assert.Contains("movesText: 12", screen);
-        Assert.Contains("resultTargetText: 7", screen);
+        Assert.Contains("resultTargetText: 14", screen);
         p.Run("send CanvasStartLevel LoadMainMenu");
-        Assert.StartsWith("scene: Menu", p.Run("wait 0.5"));
+        Assert.StartsWith("scene: Menu", p.Run("wait 2"));
         ToLevelList(p);
-        p.Run("send level5 SetDataCanvasStartLevel");
+        p.Run("send level6 SetDataCanvasStartLevel");
         p.Run("send CanvasStartLevel LoadLevel");
-        p.Wait(0.5f);
-        Assert.Equal(("Game", 5), (SceneManager.GetActiveScene().name, GameManager.gm.currentLevel));
+        Assert.Contains("beginResultTargetText: 14", p.Run("wait 0.5"));
+        Assert.Equal(("Game", 6), (SceneManager.GetActiveScene().name, GameManager.gm.currentLevel));
         p = TestKit.Start(keepSave: true);
         ToLevelList(p);
         p.Run("send level1 SetDataCanvasStartLevel");
@@ -87,7 +87,7 @@ public class LevelListTests
         p.Run("send skinProduct2 SetIndice");
         p.Run("send confirmationPanel SetActive true");
         p.Run("send CanvasShop BuySkinGold 100");
-        string screen = p.Run("send CanvasShop SucessBuySkin");
+        string screen = p.Run("send okButton SucessBuySkin");
         Assert.Contains("goldText: 0", screen);
         Assert.Contains("goldTextShop: 0", screen);
         Assert.DoesNotContain("skinProduct2Price", screen);
@@ -97,7 +97,7 @@ public class LevelListTests
         p.Run("send confirmationPanel SetActive true");
         p.Run("send CanvasShop BuySkinSappire 20");
         Assert.Contains("priceText: 40", p.Run("send CanvasShop UpdateQuantItens 1"));
-        screen = p.Run("send CanvasShop SucessBuySkin");
+        screen = p.Run("send okButton SucessBuySkin");
         Assert.Contains("quantTextItens2: 2", screen);
         Assert.Contains("sappireText: 10", screen);
         string saved = AccountTests.Saved();
@@ -113,22 +113,22 @@ public class LevelListTests
         p.Run("send skinProduct2 SetIndice");
         p.Run("send confirmationPanel SetActive true");
         Assert.Contains("resultText: -50", p.Run("send CanvasShop BuySkinGold 200"));
-        Assert.False(Interactable("okButton"));
+        Assert.StartsWith("okButton is disabled", p.Run("send okButton SucessBuySkin"));
+        Assert.Equal(150, GameManager.gm.gold);
         p.Run("send CanvasShop HideConfirmationPanels");
         p.Run("send CanvasShop SelectTab 1");
         p.Run("send moreFiveMoves SetIndice");
         p.Run("send confirmationPanel SetActive true");
         p.Run("send CanvasShop BuySkinGold 50");
         Assert.True(Interactable("okButton"));
-        Assert.False(Interactable("decreaseButton"));
-        p.Run("send CanvasShop UpdateQuantItens 1");
-        Assert.True(Interactable("decreaseButton") && Interactable("increaseButton"));
-        string screen = p.Run("send CanvasShop UpdateQuantItens 1");
+        Assert.StartsWith("decreaseButton is disabled", p.Run("send decreaseButton UpdateQuantItens -1"));
+        p.Run("send increaseButton UpdateQuantItens 1");
+        string screen = p.Run("send increaseButton UpdateQuantItens 1");
         Assert.Contains("priceText: 150", screen);
         Assert.Contains("resultText: 0", screen);
-        Assert.False(Interactable("increaseButton"));
-        p.Run("send CanvasShop UpdateQuantItens -1");
-        p.Run("send CanvasShop UpdateQuantItens -1");
+        Assert.StartsWith("increaseButton is disabled", p.Run("send increaseButton UpdateQuantItens 1"));
+        p.Run("send decreaseButton UpdateQuantItens -1");
+        p.Run("send decreaseButton UpdateQuantItens -1");
         Assert.False(Interactable("decreaseButton"));
         p.Run("send CanvasShop HideConfirmationPanels");
         p.Run("send confirmationPanel SetActive true");
@@ -168,6 +168,30 @@ public class LevelListTests
     }
 
     [Fact]
+    public void OnlyAnOwnedSkinIsChosenAndItIsKept()
+    {
+        GamePlayer p = TestKit.LoggedIn();
+        for (int owned = 0; owned < 2; owned++)
+        {
+            ToLevelList(p);
+            p.Run("send CanvasSettings Init");
+            p.Run("send CanvasSettings SelectTab 1");
+            p.Wait(0.5f);
+            if (owned == 0)
+            {
+                Assert.StartsWith("skinButton2 is hidden", p.Run("send skinButton2 ChangeSkin 2"));
+                AccountTests.Patch(p, "{\"skins\":\"11\"}");
+                p = TestKit.Start(keepSave: true);
+            }
+        }
+        p.Run("send skinButton2 ChangeSkin 2");
+        p.Run("send CanvasSettings ButtonBackClick");
+        Assert.Contains("\"currentSkin\":1", AccountTests.Saved());
+        TestKit.Start(keepSave: true);
+        Assert.Equal(1, GameManager.gm.indiceSkin);
+    }
+
+    [Fact]
     public void VolumeFieldAbove100IsHeldAt100()
     {
         GamePlayer p = TestKit.LoggedIn();
@@ -186,8 +210,8 @@ public class LevelListTests
     {
         GamePlayer p = TestKit.LoggedIn();
         Assert.Contains("music: LevelList volume 0.75", p.Screen());
-        p.Run("send SoundEffect Play 6");
-        Assert.True(AudioManager.am.effects[(int)Effects.AddCoin].isPlaying);
+        Assert.Contains("effect: AddCoin volume 0.75", p.Run("send SoundEffect Play 6"));
+        Assert.DoesNotContain("effect:", p.Screen());
         ToLevelList(p);
         Assert.Single(AudioManager.am.musics, m => m.isPlaying);
         Assert.Contains("music: LevelList volume 0.50", p.Run("send CanvasStartLevel StopMusic"));
@@ -199,10 +223,11 @@ public class LevelListTests
     [Fact]
     public void ScreenEffectsFadeCloseAndDelay()
     {
-        GamePlayer p = TestKit.Start(keepSave: false);
-        Assert.False(GamePlayer.Find("Play").GetComponent<Button>().interactable);
-        p.Wait(1);
-        Assert.True(GamePlayer.Find("Play").GetComponent<Button>().interactable);
+        // The Menu opens at 2 s; its Play button takes clicks 1.5 s later.
+        GamePlayer p = AccountTests.Fresh(TestKit.Url);
+        p.Wait(2.5f);
+        Assert.StartsWith("Play is disabled", p.Run("send Play LoadLevel 2"));
+        p.Wait(1.1f);
         Image tile = GamePlayer.Find("CanvasCloseScreenTile").GetComponent<Image>();
         Assert.StartsWith("scene: Menu", p.Run("send Play LoadLevel 2"));
         Assert.True(GamePlayer.Find("CanvasCloseScreen").activeSelf);

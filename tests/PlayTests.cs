@@ -75,7 +75,7 @@ public class PlayTests
         AccountTests.Patch(p, "{\"stars\":\"0000000000001\"}");
         Level(13, p);
         p.Run(Row("5 + 3"));
-        p.Wait(8);
+        Assert.Contains("effect: WinGame", p.Run("wait 8"));
         Assert.True(Active("CanvasEndLevel") && Active("CanvasCongratulations"));
         Assert.Equal("13", Text("endLevelText"));
         p.Wait(5);
@@ -270,6 +270,25 @@ public class PlayTests
     }
 
     [Fact]
+    public void ABlockBesideTwoChainCubesCountsOnce()
+    {
+        GamePlayer p = Level(51);
+        p.Run(Row("1", 1, -2.85f) + Row("+ 1", 1, -1.95f).Substring(4));
+        string screen = p.Run("wait 1");
+        Assert.Contains("destroyText: 2", screen);
+        Assert.DoesNotContain("block1", screen);
+    }
+
+    [Fact]
+    public void AChainEndingOnAnIndestructibleCubeCarriesItsResult()
+    {
+        GamePlayer p = Level(23);
+        p.Run(Row("5 + 7", 2, -0.15f));
+        Assert.Contains("resultTarget: 0", p.Run("wait 8"));
+        Assert.True(Active("CanvasEndLevel"));
+    }
+
+    [Fact]
     public void IndestructibleDirectionAndEmptyCells()
     {
         GamePlayer p = Level(23);
@@ -362,15 +381,16 @@ public class PlayTests
         foreach (int level in new[] { 23, 41 })
         {
             p = Level(level, p);
-            p.Run("send CubesManager OnValidate");
+            p.Run("send CanvasEditor SetActive true");
+            string[] rows = p.Run("send CubesManager OnValidate").Split('\n').Where(l => l.StartsWith("editor")).ToArray();
             int d = level < 41 ? 5 : 7;
-            Assert.Equal(d * d, Enumerable.Range(0, 81).Count(i => GamePlayer.Find("cubesEditor" + i).activeSelf));
-            Assert.Equal(d, GamePlayer.Find("cubesEditorPanel").GetComponent<GridLayoutGroup>().constraintCount);
+            Assert.Equal(d, rows.Length);
+            Assert.All(rows, r => Assert.Equal("editor" + string.Concat(Enumerable.Repeat("  none", d)), r));
         }
         Level(23, p);
-        CubeEditorScript cell = GamePlayer.Find("cubesEditor12").GetComponent<CubeEditorScript>();
-        p.Run("send cubesEditor12 OnValidate");
-        Assert.Same(cell.types[9], cell.img.sprite);
+        p.Run("send CanvasEditor SetActive true");
+        p.Run("send CubesManager OnValidate");
+        Assert.Contains("editor  none  none  type9  none  none", p.Run("send cubesEditor12 OnValidate"));
     }
 
     // A logged-in player in that tutorial, its begin overlay gone.
@@ -399,12 +419,14 @@ public class PlayTests
         p.Wait(10);
         Assert.StartsWith("scene: SceneHowToDirections", p.Run("wait 3"));
         Assert.Contains("directionsText: Um cubo com seta", p.Screen());
+        Assert.DoesNotContain("beginLevelText", p.Screen());
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Checker").Length);
         p.Run(Row("4 + 4", 3, -1.05f));
         p.Wait(10);
         Assert.Contains("directionsCongratulations: Muito bem!", p.Screen());
         p.Wait(3);
         Assert.Equal(("Game", 1), (SceneManager.GetActiveScene().name, GameManager.gm.currentLevel));
+        Assert.Single(AudioManager.am.musics, m => m.isPlaying && m.name.StartsWith("Theme"));
         HowTo("SceneHowToBrick", p);
         Assert.Contains("brickText: Contas ao lado de um tijolo tiram uma camada", p.Screen());
         for (int i = 0; i < 3; i++)

@@ -37,14 +37,15 @@ public static class TestKit
     public static string Url => "http://127.0.0.1:" + (Server != null ? port : 0) + "/";
 
     /// <summary>
-    /// A new player on the Menu screen; keepSave starts it on the save folder of the last one.
+    /// A new player on the Menu screen, its Play button interactable; keepSave starts it on the
+    /// save folder of the last one.
     /// </summary>
     public static GamePlayer Start(bool keepSave = false)
     {
         if (!keepSave)
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
         GamePlayer p = new GamePlayer(Url);
-        p.Wait(3);
+        p.Wait(4);
         return p;
     }
 

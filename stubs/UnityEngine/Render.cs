@@ -58,7 +58,15 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public float volume = 1, pitch = 1;
+        float held = 1;
+        public float pitch = 1;
+
+        // As the engine does, the volume is held within 0..1.
+        public float volume
+        {
+            get { return held; }
+            set { held = Mathf.Clamp01(value); }
+        }
         public bool isPlaying { get; private set; }
 
         public void Play()
