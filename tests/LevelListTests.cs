@@ -171,19 +171,19 @@ public class LevelListTests
     public void OnlyAnOwnedSkinIsChosenAndItIsKept()
     {
         GamePlayer p = TestKit.LoggedIn();
-        for (int owned = 0; owned < 2; owned++)
+        // From the Menu to the settings' skins tab.
+        void SkinsTab()
         {
             ToLevelList(p);
             p.Run("send CanvasSettings Init");
             p.Run("send CanvasSettings SelectTab 1");
             p.Wait(0.5f);
-            if (owned == 0)
-            {
-                Assert.StartsWith("skinButton2 is hidden", p.Run("send skinButton2 ChangeSkin 2"));
-                AccountTests.Patch(p, "{\"skins\":\"11\"}");
-                p = TestKit.Start(keepSave: true);
-            }
         }
+        SkinsTab();
+        Assert.StartsWith("skinButton2 is hidden", p.Run("send skinButton2 ChangeSkin 2"));
+        AccountTests.Patch(p, "{\"skins\":\"11\"}");
+        p = TestKit.Start(keepSave: true);
+        SkinsTab();
         p.Run("send skinButton2 ChangeSkin 2");
         p.Run("send CanvasSettings ButtonBackClick");
         Assert.Contains("\"currentSkin\":1", AccountTests.Saved());
