@@ -5,9 +5,16 @@ using System.Security.Cryptography.X509Certificates;
 
 public class CalritixCertificateHandler : CertificateHandler
 {
+    private readonly string host;
+
+    public CalritixCertificateHandler(string url)
+    {
+        host = new System.Uri(url).IdnHost;
+    }
+
     /// <summary>
-    /// Accepts the server certificate only if a chain can be built for it; revocation is not
-    /// checked.
+    /// Accepts the server certificate only if a chain can be built for it and it names the
+    /// requested host; revocation is not checked.
     /// </summary>
     protected override bool ValidateCertificate(byte[] certificateData)
     {
@@ -19,7 +26,7 @@ public class CalritixCertificateHandler : CertificateHandler
             using (X509Chain chain = new X509Chain())
             {
                 chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
-                return chain.Build(certificate);
+                return chain.Build(certificate) && certificate.MatchesHostname(host);
             }
         }
         catch (CryptographicException)

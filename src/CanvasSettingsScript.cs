@@ -78,9 +78,11 @@ public class CanvasSettingsScript : MonoBehaviour
     }
 
     public void UpdateMusicVolumeSlider(string text) {
-        int value = int.Parse(text);
+        int.TryParse(text, out int value);
         if(value > 100) {
             value = 100;
+        } else if (value < 0) {
+            value = 0;
         }
         musicVolumeSlider.value = value;
         musicVolumeIF.text = value.ToString();
@@ -95,9 +97,11 @@ public class CanvasSettingsScript : MonoBehaviour
     }
 
     public void UpdateEffectsVolumeSlider(string text) {
-        int value = int.Parse(text);
+        int.TryParse(text, out int value);
         if (value > 100) {
             value = 100;
+        } else if (value < 0) {
+            value = 0;
         }
         effectsVolumeSlider.value = value;
         effectsVolumeIF.text = value.ToString();

@@ -208,6 +208,7 @@ public class CanvasShopScript : MonoBehaviour
             }
 
             resultText.text = (GameManager.gm.gold - totalPrice).ToString();
+            okButton.interactable = GameManager.gm.gold - totalPrice >= 0;
         
         }else if(sappireImage.activeSelf)
         {
@@ -220,6 +221,7 @@ public class CanvasShopScript : MonoBehaviour
             }
 
             resultText.text = (GameManager.gm.sappire - totalPrice).ToString();
+            okButton.interactable = GameManager.gm.sappire - totalPrice >= 0;
         }
     }
 

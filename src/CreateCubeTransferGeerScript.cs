@@ -27,7 +27,7 @@ public class CreateCubeTransferGeerScript : MonoBehaviour {
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if(other.CompareTag("Cube"))
+        if(other.CompareTag("Cube") && LevelManager.lm.numberObjectives > 0)
         {
             int result = other.GetComponent<CubeScript>().GetResult();
             int signal = EvaluateSignalResults(vlS.results, LevelManager.lm.resultTarget[LevelManager.lm.numberObjectives-1]);

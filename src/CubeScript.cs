@@ -96,9 +96,9 @@ public class CubeScript : MonoBehaviour
 
     public IEnumerator AddResultTarget(Transform endPos)
     {
-        Transform startPos = transform;
+        Vector3 startPos = transform.position;
         float startTime = Time.time;
-        float distance = Vector3.Distance(startPos.position, endPos.position);
+        float distance = Vector3.Distance(startPos, endPos.position);
 
         GetComponent<Rigidbody2D>().simulated = false;
         GetComponent<BoxCollider2D>().enabled = false;
@@ -112,7 +112,7 @@ public class CubeScript : MonoBehaviour
         while(Vector3.Distance(transform.position, endPos.position) > 0.05f)
         {
             float speed = (Time.time - startTime) * 20 / distance;
-            transform.position = Vector3.Lerp(startPos.position, endPos.position, speed);
+            transform.position = Vector3.Lerp(startPos, endPos.position, speed);
             yield return new WaitForSeconds(0.0166f);
         }
         if(!lastCube)

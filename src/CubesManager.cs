@@ -399,7 +399,7 @@ public class CubesManager : MonoBehaviour
                                             return;
                                         }
                                     }
-                                    else if(!accountsAllowed[objects.First().GetComponent<CubeScript>().value - 1, hit.collider.gameObject.GetComponent<CubeScript>().value - 1] || !accountsAllowed[hit.collider.gameObject.GetComponent<CubeScript>().value - 1, objects.First().GetComponent<CubeScript>().value - 1])
+                                    else if(!accountsAllowed[objects[objects.Count - 2].GetComponent<CubeScript>().value - 1, hit.collider.gameObject.GetComponent<CubeScript>().value - 1] || !accountsAllowed[hit.collider.gameObject.GetComponent<CubeScript>().value - 1, objects[objects.Count - 2].GetComponent<CubeScript>().value - 1])
                                     {
                                         lr.material = errorMat;
                                         lrPointer.material = errorMat;

@@ -413,6 +413,8 @@ public class LevelManager : MonoBehaviour
 		missions.Remove(mission);
 		if(missions.Count == 0)
 		{
+			if(coroutineTime != null)
+				StopCoroutine(coroutineTime);
 			CanvasEndLevel.SetActive(true);
 		}
 	}
@@ -432,7 +434,9 @@ public class LevelManager : MonoBehaviour
 			}
 		}
 		
-		CanvasGameOver.SetActive(true);
+		// A level whose missions are all done is won, even on its last move or second.
+		if(missions.Count > 0)
+			CanvasGameOver.SetActive(true);
 		
 		
 	}

@@ -83,7 +83,7 @@ public class PlayerAccount : MonoBehaviour
     private IEnumerator Send(string method, string path, string body, System.Action<UnityWebRequest> done)
     {
         UnityWebRequest request = new UnityWebRequest(url + path, method);
-        request.certificateHandler = new CalritixCertificateHandler();
+        request.certificateHandler = new CalritixCertificateHandler(url);
         request.downloadHandler = new DownloadHandlerBuffer();
         if (body != null)
         {

@@ -25,6 +25,7 @@ public class PositionTargetScript : MonoBehaviour {
 	public int resSignal; //sinal que está vindo
 
 	public Transform prBases;
+	private Coroutine moveCoroutine;
 
 	void Start () {
 
@@ -136,8 +137,8 @@ public class PositionTargetScript : MonoBehaviour {
 				// dist from Init.
 				targetPos.Translate(resSignal * value * dist, 0, 0);
 				
-				StopCoroutine(Move());
-				StartCoroutine(Move());
+				if(moveCoroutine != null) StopCoroutine(moveCoroutine);
+				moveCoroutine = StartCoroutine(Move());
 			}
 		}
 	}

@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -176,39 +176,89 @@ public class AccountTests
         Assert.False(string.IsNullOrEmpty(PlayerAccount.pa.pd.tokenKey));
     }
 
-    [Fact]
-    public void UntrustedServerCertificateIsRefused()
+    // Logs in on a server that answers every request over TLS with that certificate and the same
+    // player data; returns what the player then shows.
+    static string LogInOverTls(X509Certificate2 certificate)
     {
-        using RSA rsa = RSA.Create(2048);
-        CertificateRequest request = new CertificateRequest("CN=127.0.0.1", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-        using X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        // Answers one log-in as the server would, if the client takes the certificate.
-        Task.Run(() =>
+        new Thread(() =>
         {
-            using TcpClient client = listener.AcceptTcpClient();
-            using SslStream ssl = new SslStream(client.GetStream());
             try
             {
-                ssl.AuthenticateAsServer(certificate);
-                byte[] buffer = new byte[4096];
-                string got = "";
-                while (!got.EndsWith("}"))
-                    got += Encoding.UTF8.GetString(buffer, 0, ssl.Read(buffer));
-                string body = "{\"id\":1,\"username\":\"a\",\"tokenKey\":\"t\",\"level\":1,\"skins\":\"10\"}";
-                ssl.Write(Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
+                while (true)
+                {
+                    using TcpClient client = listener.AcceptTcpClient();
+                    using SslStream ssl = new SslStream(client.GetStream());
+                    try
+                    {
+                        ssl.AuthenticateAsServer(certificate);
+                        byte[] buffer = new byte[4096];
+                        string got = "";
+                        while (!got.EndsWith("}") && !(got.StartsWith("GET") && got.EndsWith("\r\n\r\n")))
+                            got += Encoding.UTF8.GetString(buffer, 0, ssl.Read(buffer));
+                        string body = "{\"id\":1,\"username\":\"a\",\"tokenKey\":\"t\",\"level\":1,\"skins\":\"10\"}";
+                        ssl.Write(Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
             catch (Exception)
             {
+                // The listener stopped.
             }
-        });
+        }) { IsBackground = true }.Start();
         GamePlayer p = Fresh("https://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
         p.Wait(3);
         string screen = LogIn(p, "a", "b");
         listener.Stop();
-        Assert.Matches("errorText: .+", screen);
-        Assert.Contains("usernameLoginText [a]", screen);
-        Assert.True(string.IsNullOrEmpty(PlayerAccount.pa.pd.tokenKey));
+        return screen;
+    }
+
+    // A certificate for that name (DNS name, or IP address) signed by issuer, or self-signed.
+    static X509Certificate2 Certificate(string name, X509Certificate2 issuer = null)
+    {
+        using RSA rsa = RSA.Create(2048);
+        CertificateRequest request = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+        if (IPAddress.TryParse(name, out IPAddress ip))
+            names.AddIpAddress(ip);
+        else
+            names.AddDnsName(name);
+        request.CertificateExtensions.Add(names.Build());
+        if (issuer == null)
+        {
+            request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+            return request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        }
+        using X509Certificate2 leaf = request.Create(issuer, DateTimeOffset.Now.AddDays(-1), issuer.NotAfter, new byte[] { 1, 2, 3, 4 });
+        return leaf.CopyWithPrivateKey(rsa);
+    }
+
+    [Fact]
+    public void OnlyATrustedCertificateForTheServersHostIsTaken()
+    {
+        using X509Certificate2 root = Certificate("root.test");
+        using X509Store store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+        store.Open(OpenFlags.ReadWrite);
+        store.Add(X509CertificateLoader.LoadCertificate(root.RawData));
+        try
+        {
+            foreach (X509Certificate2 refused in new[] { Certificate("127.0.0.1"), Certificate("other.test", root) })
+            {
+                string screen = LogInOverTls(refused);
+                Assert.Matches("errorText: .+", screen);
+                Assert.Contains("usernameLoginText [a]", screen);
+                Assert.True(string.IsNullOrEmpty(PlayerAccount.pa.pd.tokenKey));
+            }
+            Assert.DoesNotContain("usernameLoginText", LogInOverTls(Certificate("127.0.0.1", root)));
+            Assert.Equal("t", PlayerAccount.pa.pd.tokenKey);
+        }
+        finally
+        {
+            store.Remove(X509CertificateLoader.LoadCertificate(root.RawData));
+        }
     }
 }

@@ -132,6 +132,12 @@ public class LevelListTests
         Assert.False(Interactable("decreaseButton"));
         p.Run("send CanvasShop HideConfirmationPanels");
         p.Run("send confirmationPanel SetActive true");
+        p.Run("send CanvasShop BuySkinGold 100");
+        Assert.Contains("resultText: -50", p.Run("send increaseButton UpdateQuantItens 1"));
+        Assert.StartsWith("okButton is disabled", p.Run("send okButton SucessBuySkin"));
+        Assert.Equal(150, GameManager.gm.gold);
+        p.Run("send CanvasShop HideConfirmationPanels");
+        p.Run("send confirmationPanel SetActive true");
         Assert.Contains("resultText: -10", p.Run("send CanvasShop BuySkinSappire 20"));
         Assert.False(Interactable("okButton"));
     }

@@ -167,6 +167,9 @@ public class PlayTests
         Level(2, p);
         Assert.Contains("unlearnedAccountText: 3 + 4", p.Run(Row("3 + 4")));
         Assert.Equal(12, LevelManager.lm.moves);
+        // Level 13 has learned up to "7 + 6": the second + is checked against 8, not against 2.
+        Level(13, p);
+        Assert.Contains("unlearnedAccountText: 8 + 9", p.Run(Row("2 + 8 + 9")));
     }
 
     [Fact]
@@ -187,6 +190,34 @@ public class PlayTests
         Assert.False(Active("CanvasEndLevel"));
         p.Wait(5);
         Assert.True(Active("CanvasEndLevel"));
+    }
+
+    [Fact]
+    public void TwoTransfersAtOnceMoveTheMarkerAtItsOwnSpeed()
+    {
+        GamePlayer p = Level(13);
+        Transform marker = GamePlayer.Find("positionTarget").transform;
+        GameObject transfer = GamePlayer.Find("CreateCubeTransferLeft").GetComponent<CreateCubeTransferScript>().cubeTransfer;
+        for (int i = 0; i < 2; i++)
+            UnityEngine.Object.Instantiate(transfer, marker.position, Quaternion.identity).GetComponent<CubeTransfer1Script>().Init(1, marker, 1);
+        float x = marker.position.x;
+        p.Wait(0.1f);
+        // 2 units a second toward a goal 0.3 to the right.
+        Assert.InRange(marker.position.x - x, 0.15f, 0.25f);
+    }
+
+    [Fact]
+    public void ALevelWonOnItsLastMoveStopsItsClockWithoutGameOver()
+    {
+        GamePlayer p = Level(51);
+        (LevelManager.lm.moves, LevelManager.lm.objectsToDestroy, LevelManager.lm.time) = (1, 1, 20);
+        LevelManager.lm.StartLevel();
+        p.Run(Row("1 + 1", y: -1.95f));
+        float time = LevelManager.lm.time;
+        p.Wait(3);
+        Assert.True(Active("CanvasEndLevel"));
+        Assert.False(Active("CanvasGameOver"));
+        Assert.Equal(time, LevelManager.lm.time);
     }
 
     [Fact]
