@@ -193,7 +193,7 @@ public class CubesManager : MonoBehaviour
                 // still advances so the editor cells stay aligned.
                 if (t == 2|| (t >= 5 && t <= 8))
                 {
-                    Instantiate(specials[t], new Vector3(j, i, 0), new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w));
+                    Instantiate(specials[t], new Vector3(j, i, 0), transform.rotation);
 
                     // A type 8 special counts as already dropped, so the drop goal goes down by
                     // one.
@@ -210,7 +210,7 @@ public class CubesManager : MonoBehaviour
                 {
                     int limit = GetIndiceOfListNumber();
 
-                    newCube = Instantiate(this.blockNumbers[0], new Vector3(j, i, 0), new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w));
+                    newCube = Instantiate(this.blockNumbers[0], new Vector3(j, i, 0), transform.rotation);
                     newCube.GetComponent<CubeScript>().value = this.listNumber[limit];
                     newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[limit].ToString();
                     this.diff += 1;
@@ -219,7 +219,7 @@ public class CubesManager : MonoBehaviour
                 {
                     int indiceSigns = this.listSign[UnityEngine.Random.Range(0, this.listSign.Count)];
 
-                    newCube = Instantiate(this.blockSigns[indiceSigns], new Vector3(j, i, 0), new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w));
+                    newCube = Instantiate(this.blockSigns[indiceSigns], new Vector3(j, i, 0), transform.rotation);
                     this.diff -= 1;
                 }
 
@@ -235,7 +235,7 @@ public class CubesManager : MonoBehaviour
 
                         int limit = GetIndiceOfListNumber();
 
-                        newCube = Instantiate(this.blockNumbers[0], new Vector3(j, i, 0), new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w));
+                        newCube = Instantiate(this.blockNumbers[0], new Vector3(j, i, 0), transform.rotation);
                         newCube.GetComponent<CubeScript>().value = this.listNumber[limit];
                         newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[limit].ToString();
                     }
@@ -244,7 +244,7 @@ public class CubesManager : MonoBehaviour
                     // The special is parented to the cube, so it moves and is destroyed along with
                     // it. When the chain resolves, a child tagged Indestructible keeps the cube in
                     // place.
-                    GameObject obj = Instantiate(specials[t], new Vector3(j, i, 0), new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w));
+                    GameObject obj = Instantiate(specials[t], new Vector3(j, i, 0), transform.rotation);
                     obj.transform.SetParent(newCube.transform);
                 }
 
@@ -343,11 +343,11 @@ public class CubesManager : MonoBehaviour
                                 // isNumber marks that a number is expected next. typeMenu 4 is the
                                 // number type, so numbers and signs must alternate and the chain
                                 // starts with a number.
-                                if (isNumber && hit.collider.gameObject.GetComponent<CubeScript>().typeMenu != 4)
+                                if (isNumber && hit.collider.gameObject.GetComponent<CubeScript>().typeMenu != (int)CubeScript.types.numero)
                                 {
                                     return;
                                 }
-                                else if (!isNumber && hit.collider.gameObject.GetComponent<CubeScript>().typeMenu == 4)
+                                else if (!isNumber && hit.collider.gameObject.GetComponent<CubeScript>().typeMenu == (int)CubeScript.types.numero)
                                 {
                                     return;
                                 }
@@ -419,14 +419,14 @@ public class CubesManager : MonoBehaviour
 
                                 // Each added cube raises the selection sound's pitch. Backing up
                                 // lowers it, and release resets it to 1.
-                                AudioManager.am.effects[7].pitch += 0.1f;
+                                AudioManager.am.effects[(int)Effects.SelectionCube].pitch += 0.1f;
 
                                 this.isNumber = !this.isNumber;
 
                                 lr.positionCount = this.index + 1;
                                 cube = hit.collider.gameObject;
 
-                                point = ((cube.transform.position + new Vector3(0, 0, -0.5f)));
+                                point = cube.transform.position + new Vector3(0, 0, -0.5f);
 
                                 lrPoints[index].transform.position = point;
                                 lrPoints[index].SetActive(true);
@@ -485,7 +485,7 @@ public class CubesManager : MonoBehaviour
                         if (this.index > 1 && hit.collider.gameObject.GetInstanceID() == objects[index - 2].GetInstanceID())
                         {
                             
-                            AudioManager.am.effects[7].pitch -= 0.1f;
+                            AudioManager.am.effects[(int)Effects.SelectionCube].pitch -= 0.1f;
 
                             this.isNumber = !this.isNumber;
                             this.index--;
@@ -505,7 +505,7 @@ public class CubesManager : MonoBehaviour
 
                             cube = hit.collider.gameObject;
 
-                            point = ((cube.transform.position + new Vector3(0, 0, -0.5f)));
+                            point = cube.transform.position + new Vector3(0, 0, -0.5f);
 
                             accountCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2((accountText.text.Length + 1) * 6, 12);
                             accountCanvas.transform.position = point + new Vector3(0, 1.75f, 0);
@@ -515,7 +515,7 @@ public class CubesManager : MonoBehaviour
             }
             else if (Input.GetMouseButtonUp(0))
             {
-                AudioManager.am.effects[7].pitch = 1f;
+                AudioManager.am.effects[(int)Effects.SelectionCube].pitch = 1f;
 
                 for (int i = 0; i < lr.positionCount; i++)
                     lrPoints[i].SetActive(false);
@@ -544,7 +544,7 @@ public class CubesManager : MonoBehaviour
                 lastCube.GetComponent<CubeScript>().SetLastCube(true);
                 // The chain only resolves if it ends on a number. A chain ending on a sign is just
                 // deselected.
-                if (lastCube.GetComponent<CubeScript>().typeMenu == 4)
+                if (lastCube.GetComponent<CubeScript>().typeMenu == (int)CubeScript.types.numero)
                 {
                     foreach (GameObject c in this.objects)
                     {
