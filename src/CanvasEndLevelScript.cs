@@ -26,7 +26,7 @@ public class CanvasEndLevelScript : MonoBehaviour
         AudioManager.am.PlayEffect(Effects.WinGame);
         CanvasCongratulations.SetActive(true);
         CubesManager.cm.canPlay=false;
-        StartCoroutine(UpdateStarts());
+        StartCoroutine(UpdateStars());
         // Unlocks the next level only if it is beyond the saved level and a next level exists.
         if ((LevelManager.lm.level + 1 > GameManager.gm.level) && (LevelManager.lm.level < LevelManager.lm.levelsData.levels.Length))
         {
@@ -54,7 +54,7 @@ public class CanvasEndLevelScript : MonoBehaviour
         StartCoroutine(PlayerAccount.pa.CalritixUpdatePlayerData("{ \"gold\":" + GameManager.gm.gold + "}"));
     }
 
-    private IEnumerator UpdateStarts()
+    private IEnumerator UpdateStars()
     {
         yield return new WaitForSeconds(3.5f);
         // Needs remainingStars no larger than starsImage.Length.

@@ -76,15 +76,15 @@ public class CubesManager : MonoBehaviour
     { 
         if (levelsData != null)
         {
-            int scene = GameManager.gm.currentLevel;
-            this.dimension = this.levelsData.GetLevel(scene).cubesMan.dimension;
-            this.probabilityNumbers = this.levelsData.GetLevel(scene).cubesMan.probalityNumbers;
-            this.blockNumbers = this.levelsData.GetLevel(scene).cubesMan.blockNumbers;
-            this.blockSigns = this.levelsData.GetLevel(scene).cubesMan.blockSigns;
-            this.listNumber = this.levelsData.GetLevel(scene).cubesMan.listNumber;
-            this.listSign = this.levelsData.GetLevel(scene).cubesMan.listSign;
-            this.listProbabilities = this.levelsData.GetLevel(scene).cubesMan.listProbabilities;
-            this.limitCubesAccount = this.levelsData.GetLevel(scene).cubesMan.limitCubesAccount;
+            int level = GameManager.gm.currentLevel;
+            this.dimension = this.levelsData.GetLevel(level).cubesMan.dimension;
+            this.probabilityNumbers = this.levelsData.GetLevel(level).cubesMan.probalityNumbers;
+            this.blockNumbers = this.levelsData.GetLevel(level).cubesMan.blockNumbers;
+            this.blockSigns = this.levelsData.GetLevel(level).cubesMan.blockSigns;
+            this.listNumber = this.levelsData.GetLevel(level).cubesMan.listNumber;
+            this.listSign = this.levelsData.GetLevel(level).cubesMan.listSign;
+            this.listProbabilities = this.levelsData.GetLevel(level).cubesMan.listProbabilities;
+            this.limitCubesAccount = this.levelsData.GetLevel(level).cubesMan.limitCubesAccount;
         }
 
         ChangeSkin(true);
@@ -208,11 +208,11 @@ public class CubesManager : MonoBehaviour
                 // probabilityNumbers of 9 or more always spawns numbers, and 0 never does.
                 if (UnityEngine.Random.Range(1, 10) <= this.probabilityNumbers)
                 {
-                    int limit = GetIndiceOfListNumber();
+                    int indiceNumber = GetIndiceOfListNumber();
 
                     newCube = Instantiate(this.blockNumbers[0], new Vector3(j, i, 0), transform.rotation);
-                    newCube.GetComponent<CubeScript>().value = this.listNumber[limit];
-                    newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[limit].ToString();
+                    newCube.GetComponent<CubeScript>().value = this.listNumber[indiceNumber];
+                    newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[indiceNumber].ToString();
                     this.diff += 1;
                 }
                 else
@@ -233,11 +233,11 @@ public class CubesManager : MonoBehaviour
                     {
                         Destroy(newCube);
 
-                        int limit = GetIndiceOfListNumber();
+                        int indiceNumber = GetIndiceOfListNumber();
 
                         newCube = Instantiate(this.blockNumbers[0], new Vector3(j, i, 0), transform.rotation);
-                        newCube.GetComponent<CubeScript>().value = this.listNumber[limit];
-                        newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[limit].ToString();
+                        newCube.GetComponent<CubeScript>().value = this.listNumber[indiceNumber];
+                        newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[indiceNumber].ToString();
                     }
 
 
@@ -772,11 +772,11 @@ public class CubesManager : MonoBehaviour
                 {
                     if (gos[i].GetComponent<CubeScript>().value == 0)
                     {
-                        int limit = GetIndiceOfListNumber();
+                        int indiceNumber = GetIndiceOfListNumber();
 
                         GameObject newCube = Instantiate(this.blockNumbers[0], gos[i].transform.position, gos[i].transform.rotation);
-                        newCube.GetComponent<CubeScript>().value = this.listNumber[limit];
-                        newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[limit].ToString();
+                        newCube.GetComponent<CubeScript>().value = this.listNumber[indiceNumber];
+                        newCube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = this.listNumber[indiceNumber].ToString();
                     }
                     else
                     {
@@ -854,8 +854,8 @@ public class CubesManager : MonoBehaviour
             for (int i = 0; i < qCubes.Length; i++)
                 qCubes[i].SetNumCollisions(1000);
 
-            foreach (GameObject gop2 in gos2)
-                gop2.GetComponent<CheckerScript>().SetNumCollisions(1000);
+            foreach (GameObject checker in gos2)
+                checker.GetComponent<CheckerScript>().SetNumCollisions(1000);
 
             foreach (GameObject cube in gos)
             {
@@ -893,8 +893,8 @@ public class CubesManager : MonoBehaviour
             for (int i = 0; i < qCubes.Length; i++)
                 qCubes[i].SetNumCollisions(0);
 
-            foreach (GameObject gop2 in gos2)
-                gop2.GetComponent<CheckerScript>().SetNumCollisions(0);
+            foreach (GameObject checker in gos2)
+                checker.GetComponent<CheckerScript>().SetNumCollisions(0);
         }
     }
 

@@ -12,10 +12,10 @@ public class SunSkinScript : MonoBehaviour {
         cS = GetComponent<CubeScript> ();
         // Requires a CubeScript on the same object; the handler mirrors its selection into the
         // "over" animator flag.
-        cS.selectedDel += GetSelected;
+        cS.selectedDel += SetSelected;
     }
 
-    void GetSelected(bool selected) {
+    void SetSelected(bool selected) {
         anim.SetBool (overHash, selected);
     }
 }

@@ -10,7 +10,7 @@ public class VaccineLiquidScript : MonoBehaviour {
     float dist;
     float finalPos;
     int quant;
-    int numObj;
+    int remainingTarget;
     Text resultText;
     public RectTransform mark;
     int resCurrent;
@@ -31,18 +31,18 @@ public class VaccineLiquidScript : MonoBehaviour {
         var lm = LevelManager.lm;
         int objetivoAtual = lm.numberObjectives;
 
-        numObj = LevelManager.lm.resultTarget [objetivoAtual - 1];
-        resultText.text = numObj.ToString ();
+        remainingTarget = LevelManager.lm.resultTarget [objetivoAtual - 1];
+        resultText.text = remainingTarget.ToString ();
         StartCoroutine (NewNumberTargetText (resultText));
         // Targets up to 10 use a fixed step of 10.4 per unit; larger ones share 104, e.g. target
         // 20 gives 5.2 per unit.
-        if (numObj <= 10) {
+        if (remainingTarget <= 10) {
             dist = 10.4f;
         } else {
             dist = 104f / LevelManager.lm.resultTarget [LevelManager.lm.numberObjectives - 1];
         }
 
-        mark.sizeDelta = new Vector2 (dist * (numObj), mark.sizeDelta.y);
+        mark.sizeDelta = new Vector2 (dist * (remainingTarget), mark.sizeDelta.y);
     }
 
     public void SetResults(int r) {
@@ -63,12 +63,12 @@ public class VaccineLiquidScript : MonoBehaviour {
         resCurrent -= 1;
 
         if (signal > 0) {
-            numObj -= 1;
+            remainingTarget -= 1;
         } else {
-            numObj += 1;
+            remainingTarget += 1;
         }
 
-        resultText.text = Mathf.Abs (numObj).ToString ();
+        resultText.text = Mathf.Abs (remainingTarget).ToString ();
 
         if (quant < 0) {
             quant = 0;
