@@ -114,20 +114,20 @@ public class CanvasGameScript : MonoBehaviour
                         (csGo1.signal, csGo2.signal) = (csGo2.signal, csGo1.signal);
 
                         if (go1.transform.childCount > 0 && go2.transform.childCount > 0) {
-                            go1.transform.GetChild(0).transform.SetParent(go2.transform);
-                            go2.transform.GetChild(0).transform.SetParent(go1.transform);
+                            go1.transform.GetChild(0).SetParent(go2.transform);
+                            go2.transform.GetChild(0).SetParent(go1.transform);
                             go1.transform.GetChild(0).GetComponent<RectTransform>().localPosition = new Vector3(0, -0.05f, 0);
                             go1.transform.GetChild(0).GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, 0);
                             go2.transform.GetChild(0).GetComponent<RectTransform>().localPosition = new Vector3(0, -0.05f, 0);
                             go2.transform.GetChild(0).GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, 0);
                         }
                         else if (go1.transform.childCount > 0) {
-                            go1.transform.GetChild(0).transform.SetParent(go2.transform);
+                            go1.transform.GetChild(0).SetParent(go2.transform);
                             go2.transform.GetChild(0).GetComponent<RectTransform>().localPosition = new Vector3(0, -0.05f, 0);
                             go2.transform.GetChild(0).GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, 0);
                         }
                         else if (go2.transform.childCount > 0) {
-                            go2.transform.GetChild(0).transform.SetParent(go1.transform);
+                            go2.transform.GetChild(0).SetParent(go1.transform);
                             go1.transform.GetChild(0).GetComponent<RectTransform>().localPosition = new Vector3(0, -0.05f, 0);
                             go1.transform.GetChild(0).GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, 0);
                         }

@@ -39,9 +39,9 @@ public class CanvasSettingsScript : MonoBehaviour
 
         usernameText.text = PlayerAccount.pa.pd.username;
         emailIF.text = PlayerAccount.pa.pd.email;
-        musicVolumeIF.text = (PlayerAccount.pa.pd.musicVolume).ToString();
+        musicVolumeIF.text = PlayerAccount.pa.pd.musicVolume.ToString();
         musicVolumeSlider.value = PlayerAccount.pa.pd.musicVolume;
-        effectsVolumeIF.text = (PlayerAccount.pa.pd.effectsVolume).ToString();
+        effectsVolumeIF.text = PlayerAccount.pa.pd.effectsVolume.ToString();
         effectsVolumeSlider.value = PlayerAccount.pa.pd.effectsVolume;
 
         if(Application.platform == RuntimePlatform.WindowsPlayer || 

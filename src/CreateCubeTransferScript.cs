@@ -84,11 +84,11 @@ public class CreateCubeTransferScript : MonoBehaviour {
             resultTotal -= rValue;
             if(signal > 0)
             {
-                GameObject newcube = Instantiate(cubeTransfer, transform.position + new Vector3(signal * 0.7f, 0, 0), transform.rotation) as GameObject;
+                GameObject newcube = Instantiate(cubeTransfer, transform.position + new Vector3(signal * 0.7f, 0, 0), transform.rotation);
                 newcube.GetComponent<CubeTransfer1Script>().Init(signal, ptS.gameObject.transform, rValue);
                 newcube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = rValue.ToString();
             }else{
-                GameObject newcube = Instantiate(cubeTransfer, createCubeTransferRight.position + new Vector3(signal * 0.7f, 0, 0), transform.rotation) as GameObject;
+                GameObject newcube = Instantiate(cubeTransfer, createCubeTransferRight.position + new Vector3(signal * 0.7f, 0, 0), transform.rotation);
                 newcube.GetComponent<CubeTransfer1Script>().Init(signal, ptS.gameObject.transform, rValue);
                 newcube.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = rValue.ToString();
             }

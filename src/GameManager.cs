@@ -27,7 +27,7 @@ public class GameManager : MonoBehaviour
             gm = this;
             StartCoroutine(Init());
         }
-        else if(gm != null)
+        else
         {
             Destroy(this.gameObject);
         }     
@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour
 		// Each '1' in the saved skins string unlocks the skin at that index; enabledSkins must be
 		// at least as long as that string.
 		for(int i = 0; i < PlayerAccount.pa.pd.skins.Length; i++)
-			enabledSkins[i] = PlayerAccount.pa.pd.skins[i] == '1' ? true : false;
+			enabledSkins[i] = PlayerAccount.pa.pd.skins[i] == '1';
 
 		// Slot order is 0 five more moves, 1 change cube position, 2 destroy cube.
 		quantHelpItens[0] = PlayerAccount.pa.pd.moreFiveMoves;

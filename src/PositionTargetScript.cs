@@ -69,7 +69,7 @@ public class PositionTargetScript : MonoBehaviour {
 			transform.Translate(-dist * resLevelManager, 0.14f, 0);
 		} else {
 			// Only division by the target happens here, and the target is above 20 on this branch.
-			dist = 3f/(float)LevelManager.lm.resultTarget[LevelManager.lm.numberObjectives - 1];
+			dist = 3f/LevelManager.lm.resultTarget[LevelManager.lm.numberObjectives - 1];
 			transform.Translate(-3, 0.14f, 0);
 		}
 
@@ -92,18 +92,18 @@ public class PositionTargetScript : MonoBehaviour {
 	}
 
 	IEnumerator NewNumberTargetText(Text t){
-		t.GetComponent<Text>().fontSize = 140;
+		t.fontSize = 140;
 		// Shrinks by 3 from 140, reaching 38, then snaps to 40 or to 34 for three-digit targets so
 		// they fit.
-		while (t.GetComponent<Text>().fontSize > 40) {
-			t.GetComponent<Text>().fontSize -= 3;
+		while (t.fontSize > 40) {
+			t.fontSize -= 3;
 			yield return new WaitForSeconds(0.0166f);
 		}
 
 		if(resLevelManager >= 100){
-			t.GetComponent<Text>().fontSize = 34;
+			t.fontSize = 34;
 		} else {
-			t.GetComponent<Text>().fontSize = 40;
+			t.fontSize = 40;
 		}
 	}
 

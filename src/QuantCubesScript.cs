@@ -94,7 +94,7 @@ public class QuantCubesScript : MonoBehaviour {
 				//Num do bloco
 				int indiceNumber = CubesManager.cm.GetIndiceOfListNumber(maxNum);
 
-				GameObject block = Instantiate(CubesManager.cm.blockNumbers[0].gameObject, transform.position + new Vector3(0, 1f, 0), transform.rotation);
+				GameObject block = Instantiate(CubesManager.cm.blockNumbers[0], transform.position + new Vector3(0, 1f, 0), transform.rotation);
 				block.GetComponent<CubeScript>().value = CubesManager.cm.listNumber[indiceNumber];
 				block.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = CubesManager.cm.listNumber[indiceNumber] + "";
 

@@ -108,12 +108,12 @@ public class VaccineLiquidScript : MonoBehaviour {
     }
 
     IEnumerator NewNumberTargetText(Text t) {
-        t.GetComponent<Text>().fontSize = 100;
+        t.fontSize = 100;
         // Shrinks the text from 100 to 40 by 2 per frame, about 30 frames.
-        while ((int)t.GetComponent<Text>().fontSize > 40) {
-            t.GetComponent<Text>().fontSize -= 2;
+        while (t.fontSize > 40) {
+            t.fontSize -= 2;
             yield return null;
         }
-        t.GetComponent<Text>().fontSize = 40;
+        t.fontSize = 40;
     }
 }
