@@ -10,7 +10,6 @@ public class BlockScript : MonoBehaviour
 {
     public int layers;
     public SpriteRenderer[] blockLevels;
-    Color cor;
 
     Rigidbody2D rb2D;
 
@@ -58,8 +57,7 @@ public class BlockScript : MonoBehaviour
         // Fades 0.05 every 0.025 s, about 0.5 s from opaque to invisible.
         while (GetComponent<SpriteRenderer>().color.a > 0.00f)
         {
-            cor = new Color(GetComponent<SpriteRenderer>().color.r, GetComponent<SpriteRenderer>().color.g, GetComponent<SpriteRenderer>().color.b, GetComponent<SpriteRenderer>().color.a - 0.05f);
-            GetComponent<SpriteRenderer>().color = cor;
+            GetComponent<SpriteRenderer>().color = new Color(GetComponent<SpriteRenderer>().color.r, GetComponent<SpriteRenderer>().color.g, GetComponent<SpriteRenderer>().color.b, GetComponent<SpriteRenderer>().color.a - 0.05f);
             yield return new WaitForSeconds(0.025f);
         }
         

@@ -18,8 +18,7 @@ public class ErrorMessageScript : MonoBehaviour
 		// The loop ends once alpha reaches or passes 1.
 		while(sr.color.a < 1)
 		{
-			Color tempColor = new Color(sr.color.r, sr.color.g, sr.color.b, sr.color.a + 0.1f);
-			sr.color = tempColor;
+			sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, sr.color.a + 0.1f);
 			yield return new WaitForSeconds(0.005f);
 		}
 		yield return new WaitForSeconds(2);
@@ -32,8 +31,7 @@ public class ErrorMessageScript : MonoBehaviour
 		transform.GetChild(0).GetComponent<Text>().text = "";
 		while(sr.color.a > 0)
 		{
-			Color tempColor = new Color(sr.color.r, sr.color.g, sr.color.b, sr.color.a - 0.05f);
-			sr.color = tempColor;
+			sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, sr.color.a - 0.05f);
 			yield return new WaitForSeconds(0.05f);
 		}
 		// Deactivating the object lets OnEnable start the whole cycle again the next time it is

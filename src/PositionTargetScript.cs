@@ -40,7 +40,7 @@ public class PositionTargetScript : MonoBehaviour {
 
 		resSignal = 1;
 
-		for(int i = LevelManager.lm.numberObjectives, j = 0; j < i; j++){
+		for(int j = 0; j < LevelManager.lm.numberObjectives; j++){
 			prBases.GetChild(j).gameObject.SetActive(true);
 		}
 

@@ -28,10 +28,7 @@ public class VaccineLiquidScript : MonoBehaviour {
         mark.sizeDelta = new Vector2 (0, mark.sizeDelta.y);
         quant = 0;
 
-        var lm = LevelManager.lm;
-        int objetivoAtual = lm.numberObjectives;
-
-        remainingTarget = LevelManager.lm.resultTarget [objetivoAtual - 1];
+        remainingTarget = LevelManager.lm.resultTarget [LevelManager.lm.numberObjectives - 1];
         resultText.text = remainingTarget.ToString ();
         StartCoroutine (NewNumberTargetText (resultText));
         // Targets up to 10 use a fixed step of 10.4 per unit; larger ones share 104, e.g. target
@@ -42,7 +39,7 @@ public class VaccineLiquidScript : MonoBehaviour {
             dist = 104f / LevelManager.lm.resultTarget [LevelManager.lm.numberObjectives - 1];
         }
 
-        mark.sizeDelta = new Vector2 (dist * (remainingTarget), mark.sizeDelta.y);
+        mark.sizeDelta = new Vector2 (dist * remainingTarget, mark.sizeDelta.y);
     }
 
     public void SetResults(int r) {
